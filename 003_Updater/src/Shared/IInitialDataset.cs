@@ -1,0 +1,11 @@
+using Shared.Database;
+
+namespace Shared
+{
+    public interface IInitialDataset
+    {
+        List<Record> GetDataset();
+        string GetRecordType();
+    }
+
+}
