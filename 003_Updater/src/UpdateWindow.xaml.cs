@@ -21,6 +21,7 @@ namespace Updater;
 public partial class UpdateWindow : Window, IApplicationLogger
 {
     Version? _localVersion;
+    static string UpdateUrl => IniParser.GetString("UpdateUrl", "https://deploy.example/uploads", "General_Updater");
     private Database _db;
 
     public UpdateWindow()
@@ -132,7 +133,7 @@ public partial class UpdateWindow : Window, IApplicationLogger
 
         Title = $"Updater {_localVersion}";
 
-        var url = $"https://deploy.example/uploads/v{_localVersion.Major}.txt";
+        var url = $"{UpdateUrl}/v{_localVersion.Major}.txt";
 
         try
         {
@@ -230,7 +231,7 @@ public partial class UpdateWindow : Window, IApplicationLogger
 
         try
         {
-            var url = $"https://deploy.example/uploads/v{version}.zip";
+            var url = $"{UpdateUrl}/v{version}.zip";
             LogMessage("Download Update from "+url);
             await DownloadFile(url, updatefile); 
             LogMessage("Update downloaded");

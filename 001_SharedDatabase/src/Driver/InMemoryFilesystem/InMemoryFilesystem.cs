@@ -91,7 +91,7 @@ namespace Shared.Database.Driver.InMemoryFilesystem
 
         public async Task<bool> DeleteRecord(string typ, string recordId)
         {
-            return await _client!.SendMessage($"DeleteRecord###{recordId}") == "OK";
+            return await _client!.SendMessage($"DeleteRecord###{typ}###{recordId}") == "OK";
         }
 
         public async Task<Dictionary<string, string>?> LoadRecords(string typ, string parent = "")
@@ -320,7 +320,7 @@ namespace Shared.Database.Driver.InMemoryFilesystem
 
         public async Task<bool> RestoreBackup(string currentVersion, string oldVersion)
         {
-            return await _client!.SendMessage($"CreateBackup###{currentVersion}###{oldVersion}") == "OK";
+            return await _client!.SendMessage($"RestoreBackup###{currentVersion}###{oldVersion}") == "OK";
         }
     }
 }
