@@ -47,7 +47,8 @@ namespace Shared.Database.Driver.Filesystem
 
         public async Task<string?> GetRecord(string typ, string recordId)
         {
-            return File.Exists(GetRecordFile(typ, recordId)) ? await File.ReadAllTextAsync(GetRecordFile(typ, recordId)) : null;
+            var file = GetRecordFile(typ, recordId);
+            return File.Exists(file) ? await File.ReadAllTextAsync(file) : null;
         }
 
         public Task<bool> RecordExists(string typ, string recordId)
@@ -64,8 +65,9 @@ namespace Shared.Database.Driver.Filesystem
 
         public Task<bool> DeleteRecord(string typ, string recordId)
         {
-            if (!File.Exists(GetRecordFile(typ, recordId))) return Task.FromResult(false);
-            File.Delete(GetRecordFile(typ, recordId));
+            var file = GetRecordFile(typ, recordId);
+            if (!File.Exists(file)) return Task.FromResult(false);
+            File.Delete(file);
             return Task.FromResult(true);
         }
 
