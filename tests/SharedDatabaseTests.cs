@@ -81,7 +81,7 @@ public class SharedDatabaseTests
 
         Assert.True(await driver.DeleteRecord("Lok", "1"));
         Assert.False(await driver.DeleteRecord("Lok", "1"));
-        Assert.Equal(2, await driver.GetNextId("Gruppe") + 1);
+        Assert.Equal(1, await driver.GetNextId("Gruppe"));
         await Database.SetVersion(new Version(0, 71, 0));
         Assert.Equal(new Version(0, 71, 0), await Database.GetVersion());
 
