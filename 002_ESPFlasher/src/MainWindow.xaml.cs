@@ -122,9 +122,24 @@ public partial class MainWindow : Window
         try
         {
             var port = PortComboBox.SelectedItem.ToString();
+            var project = _projectsConfig.Projects.First(p => p.Name == ProjectComboBox.SelectedItem.ToString());
+
+            LogMessage("Lade Manifest..");
+            var manifest = await DownloadManifest(project.ManifestUrl) ?? throw new InvalidOperationException("Manifest konnte nicht geladen werden");
+
+            LogMessage($"Lade Firmware {manifest.Version}..");
+            var firmwarePath = await DownloadFirmware(manifest.Firmware_Url);
 
             LogMessage("Flashe ESP..");
-            await FlashESP(port, "firmware.bin");
+            CloseSerialPort();
+            await FlashESP(port, firmwarePath);
+
+            LogMessage("Öffne Serial Port..");
+            OpenSerialPort(port);
+
+            LogMessage("Schreibe Konfiguration..");
+            await WriteConfig(project);
+            LogMessage("Programmierung abgeschlossen");
         }
         catch (Exception ex)
         {
@@ -163,11 +178,13 @@ public partial class MainWindow : Window
             Communicator flashTool = toolbox.CreateCommunicator();
             flashTool.OpenSerial(port, 115200);
             ILoader loader = toolbox.StartBootloaderAsync(flashTool).Result;
-            toolbox.CreateUploadFlashTool(loader, ChipTypes.ESP32_S3_Native_JTAG);
+            var uploadTool = toolbox.CreateUploadFlashTool(loader, ChipTypes.ESP32_S3_Native_JTAG);
             
             try
             {
-                Console.WriteLine("Try");
+                using var firmware = File.OpenRead(firmwarePath);
+                await uploadTool.UploadAsync(firmware);
+                flashTool.CloseSerial();
             }
             catch (Exception ex)
             {
