@@ -90,10 +90,11 @@ namespace Shared.Database.Driver.Filesystem
         /// <summary>
         /// One more than the highest numeric id of the type, 1 for a type without one.
         /// </summary>
-        public async Task<int> GetNextId(string typ)
+        public Task<int> GetNextId(string typ)
         {
-            var ids = (await LoadRecords(typ))!.Keys.Select(id => int.TryParse(id, out var number) ? number : 0);
-            return ids.DefaultIfEmpty(0).Max() + 1;
+            var folder = Path.Combine(GetInstanceDir(), typ);
+            var ids = Directory.Exists(folder) ? Directory.GetFiles(folder).Select(file => int.TryParse(Path.GetFileName(file), out var number) ? number : 0) : [];
+            return Task.FromResult(ids.DefaultIfEmpty(0).Max() + 1);
         }
 
         public async Task<bool> SetVersion(string version)
