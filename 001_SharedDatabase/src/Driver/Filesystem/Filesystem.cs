@@ -23,9 +23,14 @@ namespace Shared.Database.Driver.Filesystem
             return Path.Combine(GetDatabasePath(), IniParser.GetString("Instance"));
         }
 
+        private string GetTypeFolder(string typ)
+        {
+            return Path.Combine(GetInstanceDir(), typ);
+        }
+
         private string GetRecordFile(string typ, string recordId)
         {
-            return Path.Combine(GetInstanceDir(), typ, recordId);
+            return Path.Combine(GetTypeFolder(typ), recordId);
         }
 
         private string GetBackupFile(string version)
@@ -58,7 +63,7 @@ namespace Shared.Database.Driver.Filesystem
 
         public async Task<bool> WriteRecord(string typ, string recordId, string content)
         {
-            Directory.CreateDirectory(Path.Combine(GetInstanceDir(), typ));
+            Directory.CreateDirectory(GetTypeFolder(typ));
             await File.WriteAllTextAsync(GetRecordFile(typ, recordId), content);
             return true;
         }
@@ -77,7 +82,7 @@ namespace Shared.Database.Driver.Filesystem
         public async Task<Dictionary<string, string>?> LoadRecords(string typ, string parent = "")
         {
             Dictionary<string, string> records = new();
-            var folder = Path.Combine(GetInstanceDir(), typ);
+            var folder = GetTypeFolder(typ);
             if (!Directory.Exists(folder)) return records;
             foreach (var file in Directory.GetFiles(folder))
             {
@@ -92,7 +97,7 @@ namespace Shared.Database.Driver.Filesystem
         /// </summary>
         public Task<int> GetNextId(string typ)
         {
-            var folder = Path.Combine(GetInstanceDir(), typ);
+            var folder = GetTypeFolder(typ);
             var ids = Directory.Exists(folder) ? Directory.GetFiles(folder).Select(file => int.TryParse(Path.GetFileName(file), out var number) ? number : 0) : [];
             return Task.FromResult(ids.DefaultIfEmpty(0).Max() + 1);
         }
