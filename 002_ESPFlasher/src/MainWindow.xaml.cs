@@ -184,12 +184,15 @@ public partial class MainWindow : Window
             {
                 using var firmware = File.OpenRead(firmwarePath);
                 await uploadTool.UploadAsync(firmware);
-                flashTool.CloseSerial();
             }
             catch (Exception ex)
             {
                 _monitorWindow.AppendText($"FLASH ERROR: {ex.Message}");
                 throw;
+            }
+            finally
+            {
+                flashTool.CloseSerial();
             }
          });
     }
