@@ -43,6 +43,15 @@ public class SharedDatabaseTests
     }
 
     [Fact]
+    public async Task InitializeNamesAnUnsupportedDriver()
+    {
+        IniParser.Init("Test");
+        IniParser.SetValue("DatabaseDriver", "Filesytem");
+        var error = await Assert.ThrowsAsync<Exception>(() => new Database().Initialize(new Logger()));
+        Assert.Contains("'Filesytem' wird nicht unterstützt", error.Message);
+    }
+
+    [Fact]
     public void ParseSimpleReadsVersionsAndUpgradeNames()
     {
         Assert.Equal(new Version(0, 71, 0), Database.ParseSimple("0.71.0+abc"));

@@ -3,6 +3,7 @@
  * starts it; the static members then go through that driver.
  */
 using Shared.Database.Driver;
+using Shared.Settings;
 using Shared.Views.ApplicationLoader;
 
 namespace Shared.Database
@@ -13,8 +14,8 @@ namespace Shared.Database
 
         public async Task Initialize(IApplicationLogger logger)
         {
-            _driver = Helper.GetDriverInstance();
-            await _driver!.Init(logger);
+            _driver = Helper.GetDriverInstance() ?? throw new Exception($"Der Datenbanktreiber '{IniParser.GetString("DatabaseDriver", "", "")}' wird nicht unterstützt");
+            await _driver.Init(logger);
         }
 
         public async Task Shutdown(IApplicationLogger logger)
