@@ -7,4 +7,8 @@ namespace ESP_Flasher;
 /// </summary>
 public partial class App : Application
 {
+    public App()
+    {
+        ShutdownMode = ShutdownMode.OnMainWindowClose;
+    }
 }
