@@ -65,13 +65,14 @@ public class SharedDatabaseTests
     {
         var folder = await TempDatabase.Start();
         await Database.SaveRecord(new Record("Lok", "7_1").SetValue("Name", "V100"));
+        await Database.SaveRecord(new Record("Lok", "17_1"));
         await Database.SaveRecord(new Record("Lok", "8_1").SetValue("Gruppe", new Record("Gruppe", "G1")));
         await Database.SaveRecord(new Record("Gruppe", "G1").SetValue("Name", "Diesel"));
         var added = new Record("Gruppe", "");
         await Database.SaveRecord(added);
 
         Assert.Equal("V100", (await Database.LoadRecord("Lok", "7_1"))!.GetTextValue("Name", ""));
-        Assert.Equal(["7_1", "8_1"], (await Database.LoadRecords("Lok")).Keys.Order());
+        Assert.Equal(["17_1", "7_1", "8_1"], (await Database.LoadRecords("Lok")).Keys.Order());
         Assert.Equal(["7_1"], (await Database.LoadRecords("Lok", "7")).Keys);
         Assert.Equal("1", added.Id);
         Assert.Equal("Diesel", (await Database.LoadRecord("Lok", "8_1"))!.GetRelationValue("Gruppe")!.GetTextValue("Name", ""));

@@ -77,7 +77,7 @@ namespace Shared.Database.Driver.Filesystem
         }
 
         /// <summary>
-        /// With a parent, only the records whose id contains parent + "_" are loaded.
+        /// With a parent, only the records whose id starts with parent + "_" are loaded.
         /// </summary>
         public async Task<Dictionary<string, string>?> LoadRecords(string typ, string parent = "")
         {
@@ -86,7 +86,7 @@ namespace Shared.Database.Driver.Filesystem
             if (!Directory.Exists(folder)) return records;
             foreach (var file in Directory.GetFiles(folder))
             {
-                if (parent == "" || Path.GetFileName(file).Contains(parent + "_"))
+                if (parent == "" || Path.GetFileName(file).StartsWith(parent + "_"))
                     records[Path.GetFileName(file)] = await File.ReadAllTextAsync(file);
             }
             return records;

@@ -114,6 +114,7 @@ namespace Shared.Database.Driver.InMemoryFilesystem
                 }
                 catch (Exception e)
                 {
+                    _client?.Close();
                     if (retry < maxRetries - 1)
                     {
                         logger.LogMessage($"Verbindungsversuch {retry + 1}/{maxRetries} fehlgeschlagen, erneuter Versuch...");
@@ -172,21 +173,23 @@ namespace Shared.Database.Driver.InMemoryFilesystem
         }
 
         /// <summary>
-        /// Appends UTF-8 text decoded from reads of up to 8192 bytes until the collected text ends
-        /// with CRLF, then returns it without the CRLF. If the server closes the stream first (a
+        /// Appends UTF-8 text decoded from reads of up to 8192 bytes, a character split between two
+        /// reads decoded whole, until the collected text ends with CRLF, then returns it without the CRLF. If the server closes the stream first (a
         /// read returns 0), the text gathered so far is returned as it is.
         /// </summary>
         private async Task<string> ReadUntilDelimiter()
         {
             var responseBuilder = new StringBuilder();
             var buffer = new byte[8192];
+            var decoder = Encoding.UTF8.GetDecoder();
+            var chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
 
             while (true)
             {
                 var bytesRead = await _stream!.ReadAsync(buffer, 0, buffer.Length, _cancellationTokenSource!.Token);
                 if (bytesRead == 0) return responseBuilder.ToString();
 
-                var chunk = Encoding.UTF8.GetString(buffer, 0, bytesRead);
+                var chunk = new string(chars, 0, decoder.GetChars(buffer, 0, bytesRead, chars, 0));
                 responseBuilder.Append(chunk);
 
                 // Prüfe auf Trennzeichen am Ende der Nachricht

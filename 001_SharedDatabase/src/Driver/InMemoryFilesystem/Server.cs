@@ -24,6 +24,7 @@ namespace Shared.Database.Driver.InMemoryFilesystem
         private static Server _instance;
 
         private readonly Dictionary<string, Dictionary<string, string>> _records = new();
+        private readonly SemaphoreSlim _recordsLock = new(1, 1);
 
         private TcpListener server;
         private CancellationTokenSource cancellationTokenSource;
@@ -198,86 +199,94 @@ namespace Shared.Database.Driver.InMemoryFilesystem
                         string[] parts = request.Split("###");
                         string response = "OK";
 
-                        switch (parts[0])
+                        await _recordsLock.WaitAsync(token);
+                        try
                         {
-                            case "WriteRecord":
+                            switch (parts[0])
                             {
-                                InitRecords(parts[1]);
+                                case "WriteRecord":
+                                {
+                                    InitRecords(parts[1]);
                             
-                                if (await WriteRecord(parts[1], parts[2], parts[3]))
-                                {
-                                    _records[parts[1]][parts[2]] = parts[3];
-                                }
-                            }; break;
-                            case "RecordExists" :
-                            {
-                                InitRecords(parts[1]);
-                                response = _records[parts[1]].ContainsKey(parts[2]) ? "true" : "false";
-                            }; break; 
-                            case "GetRecord":
-                            {
-                                InitRecords(parts[1]);
-                                response = _records[parts[1]].ContainsKey(parts[2]) ? _records[parts[1]][parts[2]] : null;
-                            }; break;
-                            case "DeleteRecord":
-                            {
-                                InitRecords(parts[1]);
-
-                                if (await DeleteRecord(parts[1], parts[2]))
-                                {
-                                    _records[parts[1]].Remove(parts[2]);
-                                }
-                                
-                            }; break;
-                            case "LoadRecords":
-                            {
-                                InitRecords(parts[1]);
-                                Dictionary<string, string> tmp = new();
-
-                                if (parts.Length == 3)
-                                {
-                                    foreach (string key in _records[parts[1]].Keys)
+                                    if (await WriteRecord(parts[1], parts[2], parts[3]))
                                     {
-                                        if (key.Contains(parts[2] + "_"))
+                                        _records[parts[1]][parts[2]] = parts[3];
+                                    }
+                                }; break;
+                                case "RecordExists" :
+                                {
+                                    InitRecords(parts[1]);
+                                    response = _records[parts[1]].ContainsKey(parts[2]) ? "true" : "false";
+                                }; break; 
+                                case "GetRecord":
+                                {
+                                    InitRecords(parts[1]);
+                                    response = _records[parts[1]].ContainsKey(parts[2]) ? _records[parts[1]][parts[2]] : null;
+                                }; break;
+                                case "DeleteRecord":
+                                {
+                                    InitRecords(parts[1]);
+
+                                    if (await DeleteRecord(parts[1], parts[2]))
+                                    {
+                                        _records[parts[1]].Remove(parts[2]);
+                                    }
+                                
+                                }; break;
+                                case "LoadRecords":
+                                {
+                                    InitRecords(parts[1]);
+                                    Dictionary<string, string> tmp = new();
+
+                                    if (parts.Length == 3)
+                                    {
+                                        foreach (string key in _records[parts[1]].Keys)
                                         {
-                                            tmp[key] = _records[parts[1]][key];
+                                            if (key.StartsWith(parts[2] + "_"))
+                                            {
+                                                tmp[key] = _records[parts[1]][key];
+                                            }
                                         }
                                     }
-                                }
-                                else
+                                    else
+                                    {
+                                        tmp = new Dictionary<string, string>(_records[parts[1]]);
+                                    }
+                                    response = GetJsonString(tmp);
+                                }; break;
+                                case "GetNextId":
                                 {
-                                    tmp = _records[parts[1]];
-                                }
-                                response = GetJsonString(tmp);
-                            }; break;
-                            case "GetNextId":
-                            {
-                                response = (await GetNextId(parts[1])).ToString();
-                            }; break;
-                            case "SetVersion":
-                            {
-                                await SetVersion(parts[1]);
-                            }; break;
-                            case "GetVersion":
-                            {
-                                response = await GetVersion();
-                            }; break;
-                            case "GetInstances":
-                            {
-                                response = JsonSerializer.Serialize(await GetInstances(), new JsonSerializerOptions { WriteIndented = false });
-                            } ; break;
-                            case "AddInstances":
-                            {
-                                await AddInstances(parts[1]);
-                            }; break;
-                            case "CreateBackup":
-                            {
-                                await CreateBackup(parts[1]);
-                            }; break;
-                            case "RestoreBackup":
-                            {
-                                await RestoreBackup(parts[1], parts[2]);
-                            }; break;
+                                    response = (await GetNextId(parts[1])).ToString();
+                                }; break;
+                                case "SetVersion":
+                                {
+                                    await SetVersion(parts[1]);
+                                }; break;
+                                case "GetVersion":
+                                {
+                                    response = await GetVersion();
+                                }; break;
+                                case "GetInstances":
+                                {
+                                    response = JsonSerializer.Serialize(await GetInstances(), new JsonSerializerOptions { WriteIndented = false });
+                                } ; break;
+                                case "AddInstances":
+                                {
+                                    await AddInstances(parts[1]);
+                                }; break;
+                                case "CreateBackup":
+                                {
+                                    await CreateBackup(parts[1]);
+                                }; break;
+                                case "RestoreBackup":
+                                {
+                                    await RestoreBackup(parts[1], parts[2]);
+                                }; break;
+                            }
+                        }
+                        finally
+                        {
+                            _recordsLock.Release();
                         }
 
                         string data = response + MESSAGE_DELIMITER;
@@ -308,13 +317,15 @@ namespace Shared.Database.Driver.InMemoryFilesystem
         {
             StringBuilder messageBuilder = new StringBuilder();
             byte[] buffer = new byte[8192];
+            var decoder = Encoding.UTF8.GetDecoder();
+            char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
 
             while (!token.IsCancellationRequested)
             {
                 int bytesRead = await stream.ReadAsync(buffer, 0, buffer.Length, token);
                 if (bytesRead == 0) break;
 
-                string chunk = Encoding.UTF8.GetString(buffer, 0, bytesRead);
+                string chunk = new string(chars, 0, decoder.GetChars(buffer, 0, bytesRead, chars, 0));
                 messageBuilder.Append(chunk);
 
                 if (messageBuilder.ToString().EndsWith(MESSAGE_DELIMITER))
