@@ -28,6 +28,8 @@ namespace Updater
                     MessageBoxButton.OK,
                     MessageBoxImage.Warning);
 
+                _mutex.Dispose();
+                _mutex = null;
                 Current.Shutdown();
                 return;
             }

@@ -191,7 +191,7 @@ public partial class UpdateWindow : Window, IApplicationLogger
                 {
                     LogMessage(next + " > " + _localVersion + " - Download update");
 
-                    DownloadUpdate(next);
+                    await DownloadUpdate(next);
                 }
             }
             else
@@ -207,6 +207,7 @@ public partial class UpdateWindow : Window, IApplicationLogger
         catch (Exception ex)
         {
             LogMessage(ex.Message + ex.StackTrace);
+            BeendenBtn.IsEnabled = true;
         }
     }
 
@@ -215,7 +216,7 @@ public partial class UpdateWindow : Window, IApplicationLogger
         Application.Current.Shutdown();
     }
 
-    private async void DownloadUpdate(Version version)
+    private async Task DownloadUpdate(Version version)
     {
         var installDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory);
         
@@ -395,7 +396,10 @@ public partial class UpdateWindow : Window, IApplicationLogger
                 LogMessage($"Datebase is {versions.Count} Update behind");
                 
                 if (MessageBox.Show(this, $"Datenbank upgrade für '{namespaceName}' von {databaseVersion} nach {_localVersion} durchführen?", "Abfrage", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
+                {
+                    await _db.Shutdown(this);
                     return;
+                }
                 
                 LogMessage("Created Backup for " + databaseVersion);
                 await Database.CreateBackup(databaseVersion);
