@@ -177,11 +177,11 @@ public partial class MainWindow : Window
             ESPToolbox toolbox =  new ESPToolbox();
             Communicator flashTool = toolbox.CreateCommunicator();
             flashTool.OpenSerial(port, 115200);
-            ILoader loader = toolbox.StartBootloaderAsync(flashTool).Result;
-            var uploadTool = toolbox.CreateUploadFlashTool(loader, ChipTypes.ESP32_S3_Native_JTAG);
             
             try
             {
+                ILoader loader = toolbox.StartBootloaderAsync(flashTool).Result;
+                var uploadTool = toolbox.CreateUploadFlashTool(loader, ChipTypes.ESP32_S3_Native_JTAG);
                 using var firmware = File.OpenRead(firmwarePath);
                 await uploadTool.UploadAsync(firmware);
             }
