@@ -174,8 +174,9 @@ namespace Shared.Database.Driver.InMemoryFilesystem
 
         /// <summary>
         /// Appends UTF-8 text decoded from reads of up to 8192 bytes, a character split between two
-        /// reads decoded whole, until the collected text ends with CRLF, then returns it without the CRLF. If the server closes the stream first (a
-        /// read returns 0), the text gathered so far is returned as it is.
+        /// reads decoded whole, until the collected text ends with CRLF, then returns it without
+        /// the CRLF. If the server closes the stream first (a read returns 0), the text gathered so
+        /// far is returned as it is.
         /// </summary>
         private async Task<string> ReadUntilDelimiter()
         {
