@@ -41,7 +41,7 @@ namespace Updater.Datasets
 				new Record( name: "Bemo").SetValue("Name", "Bemo").SetValue("EANStart",""),
 				new Record( name: "Brawa").SetValue("Name", "Brawa").SetValue("EANStart","4012278"),
 			];
-			BRAWA = Enumerable.Last(records);
+			BRAWA = records.Last();
 			records.Add(
 				new Record( name: "Brekina").SetValue("Name", "Brekina").SetValue("EANStart","4026538"));
 			records.Add(
@@ -62,7 +62,7 @@ namespace Updater.Datasets
 				new Record( name: "Electrotren").SetValue("Name", "Electrotren").SetValue("EANStart",""));
 			records.Add(
 				new Record( name: "ESU").SetValue("Name", "ESU").SetValue("EANStart","4044645"));
-			ESU = Enumerable.Last(records);
+			ESU = records.Last();
 			records.Add(
 				new Record( name: "Evergreen").SetValue("Name", "Evergreen").SetValue("EANStart","").SetValue("Disabled",true));
 			records.Add(
@@ -75,7 +75,7 @@ namespace Updater.Datasets
 				new Record( name: "fischermodell").SetValue("Name", "fischer-modell").SetValue("EANStart","").SetValue("Disabled",true));
 			records.Add(
 				new Record( name: "Fleischmann").SetValue("Name", "Fleischmann").SetValue("EANStart","4005300"));
-			Fleischmann = Enumerable.Last(records);
+			Fleischmann = records.Last();
 			records.Add(
 				new Record( name: "Guetzold").SetValue("Name", "Gützold").SetValue("EANStart",""));
 			records.Add(
@@ -186,7 +186,7 @@ namespace Updater.Datasets
 				new Record( name: "PiRATA").SetValue("Name", "Pi.R.A.T.A.").SetValue("EANStart", "").SetValue("Disabled", true));
 			records.Add(
 				new Record( name: "PIKO").SetValue("Name", "PIKO").SetValue("EANStart", "4015615"));
-			PIKO = Enumerable.Last(records);
+			PIKO = records.Last();
 			records.Add(
 				new Record( name: "pmt").SetValue("Name", "pmt").SetValue("EANStart", "").SetValue("Disabled", true));
 			records.Add(
@@ -243,7 +243,7 @@ namespace Updater.Datasets
 				new Record( name: "Vallejo").SetValue("Name", "Vallejo").SetValue("EANStart", "").SetValue("Disabled", true));
 			records.Add(
 				new Record( name: "Viessmann").SetValue("Name", "Viessmann").SetValue("EANStart", "40266020"));
-			Viessmann = Enumerable.Last(records);
+			Viessmann = records.Last();
 			records.Add(
 				new Record( name: "Vitrains").SetValue("Name", "Vitrains").SetValue("EANStart", "").SetValue("Disabled", true));
 			records.Add(
@@ -266,7 +266,7 @@ namespace Updater.Datasets
 				new Record( name: "Zeitgeist").SetValue("Name", "Zeitgeist").SetValue("EANStart", ""));
 			records.Add(
 				new Record( name: "Sonstiger").SetValue("Name", "Sonstiger Hersteller").SetValue("EANStart",""));
-			Sonstiger = Enumerable.Last(records);
+			Sonstiger = records.Last();
 			return records;
 		}
 	}

@@ -13,12 +13,12 @@ namespace Updater.Datasets
         {
             List<Record> records = [];
 
-            List<string> materialList = ["Decoder einbauen", "Elektrische Kupplung einbauen", "Kupplung tauschen", "Innenbeleuchtung einbauen", "Programmieren", "Figuren einsetzen"];
+            List<string> arbeitsschritte = ["Decoder einbauen", "Elektrische Kupplung einbauen", "Kupplung tauschen", "Innenbeleuchtung einbauen", "Programmieren", "Figuren einsetzen"];
 
-            for (int i = 0; i < materialList.Count; i++)
+            for (int i = 0; i < arbeitsschritte.Count; i++)
             {
                 records.Add(new Record(null, "Default" + i, null)
-                    .SetValue("Name", materialList[i]));
+                    .SetValue("Name", arbeitsschritte[i]));
             }
 
             return records;

@@ -13,7 +13,7 @@ namespace Updater.Datasets
         {
             List<Record> records = [];
 
-            List<Updater.Datasets.E_MatieralItem> materialList =
+            List<E_MaterialItem> materialList =
             [
                 new("Instandhaltung", "Elektrische Kupplung Viessmann", 2, A_HerstellerModell.Viessmann, "5048", "4026602050485"),
                 new("Instandhaltung", "Kurzkupplung Fleischmann", 50, A_HerstellerModell.Fleischmann, "386515", "4005575000161"),
@@ -49,7 +49,7 @@ namespace Updater.Datasets
         }
     }
 
-    public class E_MatieralItem
+    public class E_MaterialItem
     {
         public string Typ { get; set; } = "";
         public string Beschreibung { get; set; } = "";
@@ -57,7 +57,7 @@ namespace Updater.Datasets
         public string Artikelnummer { get; set; } = "";
         public string EAN { get; set; } = "";
         public int Inhalt { get; set; } = 0;
-        public E_MatieralItem(string typ, string beschreibung, int inhalt, Record hersteller, string artikelnummer, string ean = "")
+        public E_MaterialItem(string typ, string beschreibung, int inhalt, Record hersteller, string artikelnummer, string ean = "")
         {
             this.Typ = typ;
             this.Beschreibung = beschreibung;
