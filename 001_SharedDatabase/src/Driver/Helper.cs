@@ -22,7 +22,7 @@ namespace Shared.Database.Driver
         public static IDatabaseDriver? GetDriverInstance(string? driver = null)
         {
             // A null argument falls back to the DatabaseDriver setting read through IniParser.
-            driver = driver == null ? IniParser.GetString("DatabaseDriver", "", "") : driver;
+            driver ??= IniParser.GetString("DatabaseDriver", "", "");
             switch (driver)
             {
                 case "Filesystem":

@@ -29,7 +29,7 @@ namespace Shared.Database.Driver.InMemoryFilesystem
         {
             InitializeComponent();
 
-            // Fenster rechts unten asuzrichten
+            // Fenster rechts unten auszurichten
             Rect screen = SystemParameters.WorkArea;
             Left = screen.Right - Width;
             Top = screen.Bottom - Height;
@@ -49,27 +49,27 @@ namespace Shared.Database.Driver.InMemoryFilesystem
             return _instance;
         }
 
-        private void SetStatus(Ellipse statusInidcator, System.Windows.Controls.Label statusLabel, Status status, string statusText)
+        private void SetStatus(Ellipse statusIndicator, System.Windows.Controls.Label statusLabel, Status status, string statusText)
         {
             if (!Dispatcher.CheckAccess())
             {
                 // Invoke blocks the calling thread until the UI thread has applied the update.
-                Dispatcher.Invoke(() => SetStatus(statusInidcator, statusLabel, status, statusText));
+                Dispatcher.Invoke(() => SetStatus(statusIndicator, statusLabel, status, statusText));
                 return;
             }
             switch (status)
             {
                 case Status.NotStarted:
-                    statusInidcator.Fill = Brushes.Gray;
+                    statusIndicator.Fill = Brushes.Gray;
                     break;
                 case Status.Connecting:
-                    statusInidcator.Fill = Brushes.Yellow;
+                    statusIndicator.Fill = Brushes.Yellow;
                     break;
                 case Status.Connected:
-                    statusInidcator.Fill = Brushes.Green;
+                    statusIndicator.Fill = Brushes.Green;
                     break;
                 case Status.Disconnected:
-                    statusInidcator.Fill = Brushes.Red;
+                    statusIndicator.Fill = Brushes.Red;
                     break;
             }
             statusLabel.Content = statusText;

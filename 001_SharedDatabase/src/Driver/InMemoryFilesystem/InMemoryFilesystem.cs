@@ -191,7 +191,7 @@ namespace Shared.Database.Driver.InMemoryFilesystem
         /// </summary>
         private void CreateRules()
         {
-            var ruleName = $"TODO Betriebswerk";
+            var ruleName = "TODO Betriebswerk";
 
             if (CheckRuleExists(ruleName, "in"))
             {
@@ -302,10 +302,10 @@ namespace Shared.Database.Driver.InMemoryFilesystem
         {
             // Sends the command with an empty argument field and parses the reply as a JSON array
             // of names.
-            return JsonSerializer.Deserialize<List<string>>(await _client!.SendMessage($"GetInstances###"), new JsonSerializerOptions
+            return JsonSerializer.Deserialize<List<string>>(await _client!.SendMessage("GetInstances###"), new JsonSerializerOptions
             {
                 PropertyNameCaseInsensitive = true
-            }) ?? null!;
+            })!;
         }
 
         public async Task<bool> AddInstances(string name)

@@ -157,13 +157,13 @@ namespace Shared.Database.Driver.InMemoryFilesystem
             }
         }
         
-        private string GetJsonString(Dictionary<string, string> tmp)
+        private string GetJsonString(Dictionary<string, string> records)
         {
-            foreach (string key in tmp.Keys)
+            foreach (string key in records.Keys)
             {
-                tmp[key] = tmp[key].Replace("\n", "").Replace("\r", "");
+                records[key] = records[key].Replace("\n", "").Replace("\r", "");
             }
-            return JsonSerializer.Serialize(tmp, new JsonSerializerOptions { WriteIndented = false });
+            return JsonSerializer.Serialize(records, new JsonSerializerOptions { WriteIndented = false });
         }
 
         private void InitRecords(string type)
@@ -236,7 +236,7 @@ namespace Shared.Database.Driver.InMemoryFilesystem
                                 case "LoadRecords":
                                 {
                                     InitRecords(parts[1]);
-                                    Dictionary<string, string> tmp = new();
+                                    Dictionary<string, string> records = new();
 
                                     if (parts.Length == 3)
                                     {
@@ -244,15 +244,15 @@ namespace Shared.Database.Driver.InMemoryFilesystem
                                         {
                                             if (key.StartsWith(parts[2] + "_"))
                                             {
-                                                tmp[key] = _records[parts[1]][key];
+                                                records[key] = _records[parts[1]][key];
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        tmp = new Dictionary<string, string>(_records[parts[1]]);
+                                        records = new Dictionary<string, string>(_records[parts[1]]);
                                     }
-                                    response = GetJsonString(tmp);
+                                    response = GetJsonString(records);
                                 }; break;
                                 case "GetNextId":
                                 {
@@ -368,11 +368,11 @@ namespace Shared.Database.Driver.InMemoryFilesystem
 
         public bool IsLocked()
         {
-            Lock? lf = GetLock();
+            Lock? @lock = GetLock();
             
-            if(lf == null) return false;
+            if(@lock == null) return false;
 
-            return (ip != lf.IP || port != lf.Port) && (DateTime.Now - lf.LastKeepAlive <= TimeSpan.FromSeconds(15));
+            return (ip != @lock.IP || port != @lock.Port) && (DateTime.Now - @lock.LastKeepAlive <= TimeSpan.FromSeconds(15));
         }
 
         
