@@ -85,8 +85,8 @@ public class v0_71_0 : IUpgrade
     private async Task UpdateInstandhaltungAuftragSchritt(UpdateWindow updateWindow)
     {
         var arbeitsschritte = new Dictionary<string, Record>();
-        var arbeitsschritt = await Database.LoadRecords("InstandhaltungArbeitsschritt");
-        foreach (var schritt in arbeitsschritt.Values)
+        var alleArbeitsschritte = await Database.LoadRecords("InstandhaltungArbeitsschritt");
+        foreach (var schritt in alleArbeitsschritte.Values)
         {
             arbeitsschritte[schritt.GetTextValue("Name", "")] = schritt;
         }
@@ -116,8 +116,8 @@ public class v0_71_0 : IUpgrade
         {
             if (einlagerung.GetTextValue("Lagerort", "").Contains("#"))
             {
-                var tmp = einlagerung.GetTextValue("Lagerort", "").Split('#');
-                einlagerung.SetValue("Lagerort", await Database.LoadRecord(tmp[0], tmp[1]));
+                var typUndId = einlagerung.GetTextValue("Lagerort", "").Split('#');
+                einlagerung.SetValue("Lagerort", await Database.LoadRecord(typUndId[0], typUndId[1]));
                 await Database.SaveRecord(einlagerung);
                 count++;
             }
