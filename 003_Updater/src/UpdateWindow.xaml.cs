@@ -44,16 +44,13 @@ public partial class UpdateWindow : Window, IApplicationLogger
         // Name des eigenen Updaters (ohne .exe)
         var updaterExeName = Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule!.FileName);
 
-        var running = Directory.GetFiles(patchFolder, "*.exe")
+        var otherExecutables = Directory.GetFiles(patchFolder, "*.exe")
             .Where(exe => !Path.GetFileNameWithoutExtension(exe)
                 .Equals(updaterExeName, StringComparison.OrdinalIgnoreCase))
             .ToArray();
 
-        var result = running
-            .Where(exe =>
-            {
-                return IsProcessRunning(exe);
-            })
+        var result = otherExecutables
+            .Where(IsProcessRunning)
             .Select(Path.GetFileName)
             .ToArray();
 
@@ -71,7 +68,6 @@ public partial class UpdateWindow : Window, IApplicationLogger
             {
                 if (p.MainModule?.FileName.Equals(target, StringComparison.OrdinalIgnoreCase) == true)
                 {
-                    p.Dispose();
                     return true;
                 }
             }
@@ -187,7 +183,7 @@ public partial class UpdateWindow : Window, IApplicationLogger
             if (next is not null)
             {
                 LogMessage("Remote Version: " + next);
-                if (MessageBox.Show(this, $"Neuste Version: {next.ToString()}\nLokale Version: {_localVersion.ToString()}\n\nUpdate durchführen?", "Abfrage", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+                if (MessageBox.Show(this, $"Neuste Version: {next}\nLokale Version: {_localVersion}\n\nUpdate durchführen?", "Abfrage", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                 {
                     LogMessage(next + " > " + _localVersion + " - Download update");
 
@@ -218,7 +214,7 @@ public partial class UpdateWindow : Window, IApplicationLogger
 
     private async Task DownloadUpdate(Version version)
     {
-        var installDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory);
+        var installDir = AppDomain.CurrentDomain.BaseDirectory;
         
         var updatefile = Path.Combine(Path.GetTempPath(), "ESTWUpdate.zip");
         var staging = Path.Combine(Path.GetTempPath(), "ESTWUpdate");
